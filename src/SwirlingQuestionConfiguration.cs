@@ -44,10 +44,9 @@ namespace garmeLia
         private bool showTweetThisLink = false;
         private bool useFacebookShareButton = false;
         /// <summary>
-        /// This has no initializer, so it stays null when ModuleLoaderSetting is unset, and with
-        /// the parameterless constructor. Every other string field starts non-null.
+        /// Stays empty when ModuleLoaderSetting is unset, and with the parameterless constructor.
         /// </summary>
-        private string moduleLoader;
+        private string moduleLoader = string.Empty;
         private bool useGoogleBookmarkButton = false;
         private bool showSearchPlace = false;
         
@@ -56,7 +55,7 @@ namespace garmeLia
         #region Constructors
 
         /// <summary>
-        /// Leaves every field at its initializer default, which means ModuleLoader is null.
+        /// Leaves every field at its initializer default, which means ModuleLoader is empty.
         /// </summary>
         public SwirlingQuestionConfiguration()
             : base()
@@ -262,7 +261,7 @@ namespace garmeLia
                 searchButtonText = settings["SearchButtonTextSetting"].ToString();
             }
 
-            // When the key is absent, ModuleLoader stays null rather than becoming empty.
+            // When the key is absent, ModuleLoader stays empty.
             if (settings.Contains("ModuleLoaderSetting"))
             {
                 moduleLoader = settings["ModuleLoaderSetting"].ToString();
@@ -435,7 +434,7 @@ namespace garmeLia
             get { return useFacebookShareButton; }
         }
         /// <summary>
-        /// This may be null; see the field.
+        /// Empty when no module is loaded; see the field.
         /// </summary>
         public string ModuleLoader
         {
