@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Web.UI;
 using mojoPortal.Business;
-using mojoPortal.SearchIndex;
 using mojoPortal.Web;
 using mojoPortal.Web.Framework;
 using Resources;
 
 namespace garmeLia
 {
-    public partial class garmeLia : mojoBasePage
+    public partial class FinishPage : mojoBasePage
     {
         private int pageId = -1;
         private int moduleId = -1;

@@ -1,6 +1,6 @@
 namespace garmeLia
 {
-    public partial class garmeLia
+    public partial class FinishPage
     {
         protected global::mojoPortal.Web.UI.mojoPanel mp1;
         protected global::mojoPortal.Web.Controls.CornerRounderTop ctop1;

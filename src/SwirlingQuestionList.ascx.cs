@@ -13,7 +13,6 @@ using mojoPortal.Business.WebHelpers;
 using mojoPortal.Web;
 using mojoPortal.Web.Framework;
 using mojoPortal.Web.UI;
-using mojoPortal.Web.UI.Admin;
 using garmeLia.Business;
 
 

@@ -259,7 +259,7 @@ namespace garmeLia
                     moduleId,
                     txtTitle.Text, txtQuestion.Text, ecAnswer.Text, chkIsPublished.Checked,
                     txtCreatedName.Text, txtCreatedEmail.Text, txtCreatedPhone.Text,
-                    SiteUtils.GetCurrentSiteUser().UserId, txtItemUrl.Text, chkIsHot.Checked, ref itemGuid, beginDateUtc);
+                    SiteUtils.GetCurrentSiteUser().UserId, txtItemUrl.Text, chkIsHot.Checked, out itemGuid, beginDateUtc);
             }
             else
             {
@@ -271,7 +271,7 @@ namespace garmeLia
             }
 
             // The item is read again after the write so that, on create, item.Guid holds the key
-            // filled into itemGuid by the ref parameter. The friendly URL and redirect below need
+            // filled into itemGuid by the out parameter. The friendly URL and redirect below need
             // that key.
             item = repository.GetOne(itemGuid);
 

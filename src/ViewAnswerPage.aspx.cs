@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Xml.Xsl;
 using System.Xml.XPath;
 using mojoPortal.Business;
-using mojoPortal.SearchIndex;
 using mojoPortal.Web;
 using garmeLia.Business;
 using mojoPortal.Web.Framework;

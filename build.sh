@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds src/, stubs/ and tests/, then assembles the site folder site/ from src/ and stubs/
+# (the database in site/App_Data is kept).
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build tests/Tests.csproj -c Release -nologo -v q
+mkdir -p site/bin
+cp src/bin/Release/garmeLia.dll stubs/mojoPortal/bin/Release/mojoPortal.dll site/bin/
+for part in src stubs/site; do
+  [ -d "$part" ] || continue
+  (cd "$part" && find . \( -name bin -o -name obj \) -prune -o -type f ! -name '*.cs' ! -name '*.csproj' -print0 \
+    | xargs -0 -r cp --parents -t "$OLDPWD/site")
+done
