@@ -146,7 +146,7 @@ namespace garmeLia {
             lvQA.DataSource = listQuestion;
             lvQA.DataBind();
 
-            string pageUrl = SiteRoot + "/SwirlingQuestion/ViewList.aspx?pageid=" + UIHelper.ToInvariantString(pageId) + "&amp;mid=" + UIHelper.ToInvariantString(moduleId) + "&amp;pagenumber={0}";
+            string pageUrl = SiteRoot + "/SwirlingQuestion/SearchResult.aspx?pageid=" + UIHelper.ToInvariantString(pageId) + "&amp;mid=" + UIHelper.ToInvariantString(moduleId) + "&amp;pagenumber={0}";
             pgr.PageURLFormat = pageUrl;
             pgr.ShowFirstLast = true;
             pgr.PageSize = config.PageSize;
