@@ -65,12 +65,10 @@ namespace garmeLia
                 // therefore dates a suggested URL from UTC with no offset.
                 LoadSettings();
                 PopulateLabels();
-                
+                // Bound on the first request only: a postback keeps the grid's rows from view
+                // state, so the row that raised EditItem or DeleteItem is still there to raise it.
+                PopulateControls();
             }
-
-            // Runs on every request, so the grid is rebound from the repository even on postback.
-            // BindEdit skips postbacks itself, so typed edits are not overwritten.
-            PopulateControls();
         }
 
         private void PopulateControls()

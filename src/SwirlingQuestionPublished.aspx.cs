@@ -52,11 +52,8 @@ namespace garmeLia
             {
                 LoadSettings();
                 PopulateLabels();
-
+                PopulateControls();
             }
-
-            PopulateControls();
-
         }
         private void PopulateControls()
         {

@@ -66,9 +66,8 @@ namespace garmeLia
             {
                 LoadSettings();
                 PopulateLabels();
+                PopulateControls();
             }
-
-            PopulateControls();
         }
 
         #endregion
