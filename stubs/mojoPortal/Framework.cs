@@ -59,7 +59,7 @@ namespace mojoPortal.Web.Framework
         {
             HttpContext context = HttpContext.Current;
             context.Response.Redirect(url, false);
-            context.Response.SuppressContent = true;
+            if (control != null) control.Page.Visible = false;
             context.ApplicationInstance.CompleteRequest();
         }
     }

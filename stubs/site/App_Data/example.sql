@@ -13,7 +13,10 @@ INSERT INTO ud_QA (Guid, ModuleID, Title, Question, Answer, IsPublished, IsHot, 
   '<p>Most questions are answered within a few days.</p>',
   1, 0, 'Dee', '~/how-long-does-an-answer-take', '2026-01-02 09:00:00.000'),
  ('0e9c1f7a-1111-4c1e-9a11-000000000005', 1, 'Is my email shown?', 'Will other visitors see my email address?',
-  '', 0, 0, 'Eve', '~/is-my-email-shown', '2026-01-06 09:00:00.000');
+  '', 0, 0, 'Eve', '~/is-my-email-shown', '2026-01-06 09:00:00.000'),
+ ('0e9c1f7a-1111-4c1e-9a11-000000000006', 1, 'Can I change my question?', 'I made a mistake in my question.',
+  '<p>Ask one of the editors; they can change it before it is published.</p>',
+  1, 0, 'Fay', '~/can-i-change-my-question', '2026-01-01 09:00:00.000');
 INSERT INTO mp_FriendlyUrls (SiteID, SiteGuid, PageGuid, FriendlyUrl, RealUrl)
  SELECT 1, '4f1d6a52-8f8e-4a57-9d8f-3e4c2b1a0001', Guid, substr(ItemUrl, 3),
         '~/SwirlingQuestion/ViewAnswer.aspx?pageid=1&mid=1&item=' || Guid FROM ud_QA;
