@@ -1,14 +1,7 @@
 #!/usr/bin/env bash
-# Installs the Debian and NuGet packages it needs, builds, and runs every test under Mono.
+# Builds (build.sh installs the Debian and NuGet packages it needs) and runs every test under Mono.
 set -euo pipefail
 cd "$(dirname "$0")"
-for tool in mono fastcgi-mono-server4 nginx sqlite3; do
-  if ! command -v "$tool" >/dev/null; then
-    apt-get update -q
-    DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-complete mono-fastcgi-server4 nginx-light sqlite3
-    break
-  fi
-done
 bash build.sh
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 set +e
