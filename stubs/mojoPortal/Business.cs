@@ -10,7 +10,7 @@ using Mono.Data.Sqlite;
 namespace mojoPortal.Data
 {
     /// <summary>Opens the site database named by the "SiteDatabase" connection string.</summary>
-    public static class Db
+    internal static class Db
     {
         public static SqliteConnection Open()
         {
