@@ -33,11 +33,20 @@ public sealed class Site : IDisposable
         }
         int port = FreePort();
         Root = "http://127.0.0.1:" + port;
-        var start = new ProcessStartInfo("bash", Path.Combine(repository, "start.sh")) { UseShellExecute = false };
+        var start = new ProcessStartInfo("bash", Path.Combine(repository, "start.sh"))
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true
+        };
         start.EnvironmentVariables["PORT"] = port.ToString();
         start.EnvironmentVariables["FCGI_PORT"] = FreePort().ToString();
         start.EnvironmentVariables["SITE"] = folder;
         process = Process.Start(start);
+        process.OutputDataReceived += (sender, line) => { };
+        process.ErrorDataReceived += (sender, line) => { if (line.Data != null) Console.Error.WriteLine(line.Data); };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
 
         var client = new Client(this);
         for (int tries = 0; ; tries++)
@@ -46,8 +55,14 @@ public sealed class Site : IDisposable
             {
                 if (client.Get("/Default.aspx").Status == HttpStatusCode.OK) break;
             }
-            catch (HttpRequestException) { }
-            if (tries > 120) throw new TimeoutException("the site did not start");
+            catch (AggregateException e) when (e.InnerException is HttpRequestException) { }
+            if (tries > 120 || process.HasExited)
+            {
+                string log = Path.Combine(folder, ".nginx/logs/mono.log");
+                log = File.Exists(log) ? File.ReadAllText(log) : "";
+                Dispose();
+                throw new TimeoutException("the site did not start: " + log);
+            }
             Thread.Sleep(1000);
         }
     }
@@ -72,7 +87,7 @@ public sealed class Site : IDisposable
 
     public void Dispose()
     {
-        Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+        if (!process.HasExited) Process.Start("kill", "-TERM " + process.Id).WaitForExit();
         process.WaitForExit(30000);
         Directory.Delete(folder, true);
     }
