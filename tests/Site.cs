@@ -43,7 +43,6 @@ public sealed class Site : IDisposable
         start.EnvironmentVariables["FCGI_PORT"] = FreePort().ToString();
         start.EnvironmentVariables["SITE"] = folder;
         process = Process.Start(start);
-        process.OutputDataReceived += (sender, line) => { };
         process.ErrorDataReceived += (sender, line) => { if (line.Data != null) Console.Error.WriteLine(line.Data); };
         process.BeginOutputReadLine();
         process.BeginErrorReadLine();
