@@ -123,8 +123,6 @@ namespace garmeLia
 
         protected virtual void Page_Load(Object sender, EventArgs e)
         {
-            if (Page.IsPostBack) return;
-
             LoadSettings();
             PopulateLabels();
             PopulateControls();
@@ -380,7 +378,7 @@ namespace garmeLia
         #region Private
         protected virtual void LoadSettings()
         {
-            // These grid defaults apply only on first load; PopulateOtherArticles later resets
+            // These grid defaults apply on every request; PopulateOtherArticles later resets
             // AllowPaging from the remaining count.
             gvOthersArticle.PageSize = config.OthersPageSize;
             gvOthersArticle.AllowPaging = config.OthersUsePaging;

@@ -125,13 +125,14 @@ public class Client
 
     /// <summary>
     /// Posts the page's form back with its hidden fields and the given controls' values, each
-    /// named by its ID; an image button's ID ends with ".x".
+    /// named by its ID; an image button's ID ends with ".x". A given hidden field replaces the page's.
     /// </summary>
     public Page Post(Page page, params string[] idValues)
     {
         var fields = new List<KeyValuePair<string, string>>();
         foreach (Match hidden in Regex.Matches(page.Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
         {
+            if (idValues.Contains(hidden.Groups[1].Value)) continue;
             fields.Add(Field(hidden.Groups[1].Value, WebUtility.HtmlDecode(hidden.Groups[2].Value)));
         }
         for (int i = 0; i < idValues.Length; i += 2)
@@ -151,7 +152,7 @@ public class Client
 
     private static string Resolve(string html, string id)
     {
-        return id.StartsWith("ctl00$") ? id : Name(html, id);
+        return id.StartsWith("ctl00$") || id.StartsWith("__") ? id : Name(html, id);
     }
 
     public static string Name(string html, string id)

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Each job of the feature, through HTTP on the running site with the example data.</summary>
@@ -51,6 +52,31 @@ public class SiteTests
         string html = client.Get("/SwirlingQuestion/ViewList.aspx?pageid=1&mid=1&pagenumber=2").Html;
         Assert.Contains("How long does an answer take?", html);
         Assert.DoesNotContain("How do I post a question?", html);
+    }
+
+    [Fact]
+    public void PagingTheOthersGridKeepsTheMainList()
+    {
+        site.Scalar("INSERT OR REPLACE INTO mp_ModuleSettings VALUES (1, 'UsePagingSetting', 'false'), (1, 'PageSizeSetting', '2'), "
+            + "(1, 'ShowOthersSetting', 'true'), (1, 'OthersPageSizeSetting', '2'), (1, 'OthersUsePagingSetting', 'true')");
+        try
+        {
+            Page first = client.Get(ModulePage);
+            string grid = Regex.Match(first.Html, @"__doPostBack\(&#39;([^&]*gvOthersArticle)&#39;,&#39;Page\$2").Groups[1].Value;
+            string html = client.Post(first, "__EVENTTARGET", grid, "__EVENTARGUMENT", "Page$2").Html;
+            Assert.Contains("How do I post a question?", html);
+            Assert.Contains("Can I search the questions?", html);
+            Assert.Contains("Can I change my question?", html);
+            Assert.DoesNotContain("Who answers the questions?", html);
+            Assert.DoesNotContain("How long does an answer take?", html);
+        }
+        finally
+        {
+            site.Scalar("DELETE FROM mp_ModuleSettings WHERE ModuleID = 1 "
+                + "AND SettingName IN ('ShowOthersSetting', 'OthersPageSizeSetting', 'OthersUsePagingSetting')");
+            site.Scalar("UPDATE mp_ModuleSettings SET SettingValue = CASE SettingName WHEN 'PageSizeSetting' THEN '3' ELSE 'true' END "
+                + "WHERE ModuleID = 1 AND SettingName IN ('UsePagingSetting', 'PageSizeSetting')");
+        }
     }
 
     [Fact]
