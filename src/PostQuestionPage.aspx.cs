@@ -372,6 +372,10 @@ namespace garmeLia
             pageId = WebUtils.ParseInt32FromQueryString("pageid", pageId);
             moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
             itemGuid = WebUtils.ParseGuidFromQueryString("itemid", itemGuid);
+            // Only an editor of the module opens one of its questions here; for anyone else, or a
+            // question of another module, the form is for a new question.
+            ud_QA named = repository.GetOne(itemGuid);
+            if (!UserCanEditModule(moduleId) || (named != null && named.ModuleId != moduleId)) { itemGuid = Guid.Empty; }
         }
         /// <summary>
         /// Loading Panel

@@ -165,6 +165,7 @@ namespace garmeLia
 
         private void btnDelete_Click(object sender, EventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             repository.Delete(itemGuid);
             Refresh();
         }
@@ -201,6 +202,7 @@ namespace garmeLia
         
         private void btnSave_Click(object sender, EventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             if (!ParamsAreValid()) return;
 
             string itemPreviousUrl = string.Empty;
@@ -368,6 +370,7 @@ namespace garmeLia
 
         private void gvItems_RowCommand(object sender, GridViewCommandEventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             if (e.CommandName.Equals("EditItem"))
             {
                 // CommandArgument holds the row item's Guid. A value that is not a Guid makes the
@@ -498,6 +501,9 @@ namespace garmeLia
             // helper.
             moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
             itemGuid = WebUtils.ParseGuidFromQueryString("item", itemGuid);
+            // An item of another module is not this module's to edit: the form is for a new item.
+            ud_QA named = repository.GetOne(itemGuid);
+            if (named != null && named.ModuleId != moduleId) { itemGuid = Guid.Empty; }
         }
         private void LoadPanels()
         {

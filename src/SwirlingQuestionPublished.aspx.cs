@@ -504,6 +504,9 @@ namespace garmeLia
             pageId = WebUtils.ParseInt32FromQueryString("pageid", pageId);
             moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
             itemGuid = WebUtils.ParseGuidFromQueryString("item", itemGuid);
+            // An item of another module is not this module's to edit: the form is for a new item.
+            ud_QA named = repository.GetOne(itemGuid);
+            if (named != null && named.ModuleId != moduleId) { itemGuid = Guid.Empty; }
         }
 
         private void LoadPanels()

@@ -52,11 +52,12 @@ namespace garmeLia
             this.Page.EnableViewState = true;
             SetupScripts();
 
-            // SetupRedirect is used for denied users and the rest of the handler still runs, so
-            // nothing later may assume the user has edit rights.
+            // SetupRedirect is used for denied users and the page's events still run, so the save
+            // and delete handlers check the edit rights again.
             if (!UserCanEditModule(moduleId))
             {
                 WebUtils.SetupRedirect(this, SiteRoot + "/AccessDenied.aspx");
+                return;
             }
 
             // Settings and labels are loaded only on the first request. On postback timeZone and
@@ -161,6 +162,9 @@ namespace garmeLia
             pageId = WebUtils.ParseInt32FromQueryString("pageid", pageId);
             moduleId = WebUtils.ParseInt32FromQueryString("mid", true, moduleId);
             itemGuid = WebUtils.ParseGuidFromQueryString("item", itemGuid);
+            // An item of another module is not this module's to edit: the form is for a new item.
+            ud_QA named = this.repository.GetOne(this.itemGuid);
+            if (named != null && named.ModuleId != this.moduleId) { itemGuid = Guid.Empty; }
         }
 
         #endregion
@@ -286,6 +290,7 @@ namespace garmeLia
         #region Events Controller
         private void btnDelete_Click(object sender, EventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             this.repository.Delete(this.itemGuid);
             this.Refresh();
         }
@@ -321,6 +326,7 @@ namespace garmeLia
 
         private void btnSave_Click(object sender, EventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             if (!ParamsAreValid()) return;
 
             string oldUrl = string.Empty;
@@ -467,6 +473,7 @@ namespace garmeLia
 
         void gvItems_RowCommand(object sender, GridViewCommandEventArgs e)
         {
+            if (!UserCanEditModule(moduleId)) { return; }
             if (e.CommandName.Equals("EditItem"))
             {
                 // The guid is passed in the query string, so the edit page loads that item on its

@@ -142,6 +142,16 @@ public class SiteTests
         Assert.Equal(0L, site.Scalar("SELECT IsPublished FROM ud_QA WHERE Title = 'Visitor question'"));
         Assert.Equal("~/visitor-question", site.Scalar("SELECT ItemUrl FROM ud_QA WHERE Title = 'Visitor question'"));
         Assert.Equal(GuidOf("Visitor question"), site.Scalar("SELECT PageGuid FROM mp_FriendlyUrls WHERE FriendlyUrl = 'visitor-question'"));
+
+        string other = path + "&itemid=" + GuidOf("Is my email shown?");
+        form = client.Get(other);
+        Assert.DoesNotContain("Is my email shown?", form.Html);
+        client.Post(form, "ctl00$mainContent$btnDelete", "Delete");
+        form = client.Get(other);
+        sum = Client.CaptchaQuestion(form.Html);
+        client.Post(form, "txtTitle", "Visitor overwrite", "txtQuestion", "Mine?", "txtItemUrl", "",
+            "captcha$answer", (sum[0] + sum[1]).ToString(), "btnSave", "Save");
+        Assert.Equal(1, Count("Is my email shown?"));
     }
 
     [Fact]
@@ -203,6 +213,8 @@ public class SiteTests
         Assert.Equal(site.Root + editPath, edit.Location);
         Page form = client.Get(editPath);
         Assert.Contains("value=\"~/admin-made\"", form.Html);
+        new Client(site).Post(form, "btnDelete", "Delete");
+        Assert.Equal(1, Count("Admin made"));
 
         client.Post(form, "txtTitle", "Admin moved", "txtQuestion", "Made here?", "txtItemUrl", "admin-moved",
             "ecAnswer$text", "<p>Moved.</p>", "chkIsPublished", "on", "dpBeginDate", "1/2/2020 10:00 AM", "btnSave", "Save");
@@ -215,6 +227,10 @@ public class SiteTests
         string delete = Client.RowControl(list.Html, "Admin moved", "ibtnDelete");
         Assert.Equal(HttpStatusCode.Found, client.Post(list, delete + ".x", "1").Status);
         Assert.Equal(0, Count("Admin moved"));
+
+        Page foreign = client.Get(Admin + "SwirlingQuestionEdit.aspx?pageid=2&mid=2&item=" + GuidOf("Who answers the questions?"));
+        client.Post(foreign, "ctl00$mainContent$btnDelete", "Delete");
+        Assert.Equal(1, Count("Who answers the questions?"));
     }
 
     [Fact]
@@ -245,6 +261,8 @@ public class SiteTests
 
         Page form = client.Get(path + "&item=0e9c1f7a-1111-4c1e-9a11-0000000000bb");
         Assert.Contains("Answer me?", form.Html);
+        new Client(site).Post(form, "btnDelete", "Delete");
+        Assert.Equal(1, Count("Posted earlier"));
         client.Post(form, "txtTitle", "Posted earlier", "txtQuestion", "Answer me?", "txtItemUrl", "posted-earlier",
             "ecAnswer$text", "<p>Answered.</p>", "chkIsPublished", "on", "dpBeginDate", "1/1/2020 10:00 AM", "btnSave", "Save");
         Assert.Equal(1L, site.Scalar("SELECT IsPublished FROM ud_QA WHERE Title = 'Posted earlier'"));
