@@ -30,8 +30,8 @@ namespace garmeLia
         private SwirlingQuestionConfiguration config = new SwirlingQuestionConfiguration();
         private ud_QA item = new ud_QA();
 
-        protected double timeOffset;
-        private TimeZoneInfo timeZone;
+        protected double timeOffset = SiteUtils.GetUserTimeOffset();
+        private TimeZoneInfo timeZone = SiteUtils.GetUserTimeZone();
 
         protected string EditContentImage = WebConfigSettings.EditContentImage;
         protected string DeleteLinkImage = WebConfigSettings.DeleteLinkImage;
@@ -217,7 +217,7 @@ namespace garmeLia
 
 
             int userId = user == null ? 0 : user.UserId;
-            if (itemGuid.Equals(Guid.Empty))
+            if (item == null)
             {
                 repository.Create(moduleId, txtTitle.Text, txtQuestion.Text, string.Empty,
                     false, txtCreatedName.Text, txtCreatedEmail.Text, txtCreatedPhone.Text, userId, txtItemUrl.Text, false, out itemGuid);

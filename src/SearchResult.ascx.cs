@@ -139,7 +139,8 @@ namespace garmeLia {
             totalPages = (listQuestion.Count + config.PageSize - 1) / config.PageSize;
 
             if (listQuestion.Count > config.PageSize) {
-                int startIndex = (pageNumber - 1) * config.PageSize;
+                // A page past the last one, as from a stale link, starts at the end and is empty.
+                int startIndex = Math.Min((pageNumber - 1) * config.PageSize, listQuestion.Count);
                 listQuestion = listQuestion.GetRange(startIndex, Math.Min(config.PageSize, listQuestion.Count - startIndex));
             }
 

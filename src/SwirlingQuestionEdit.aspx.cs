@@ -30,8 +30,8 @@ namespace garmeLia
         protected string EditLinkText = SwirlingQuestionResource.ButtonEdit;
         protected string EditLinkImageUrl = string.Empty;
         
-        protected double timeOffset;
-        private TimeZoneInfo timeZone;
+        protected double timeOffset = SiteUtils.GetUserTimeOffset();
+        private TimeZoneInfo timeZone = SiteUtils.GetUserTimeZone();
         
         private readonly DBSwirlingQuestion repository = new DBSwirlingQuestion();
         private ud_QA item = new ud_QA();
@@ -60,9 +60,9 @@ namespace garmeLia
 
             if (!Page.IsPostBack)
             {
-                // LoadSettings runs only on the first request, so timeZone stays null and
-                // timeOffset stays 0 on postbacks. SuggestUrl, called from btnSave_Click,
-                // therefore dates a suggested URL from UTC with no offset.
+                // LoadSettings runs only on the first request; timeZone and timeOffset are also
+                // read with the page, so SuggestUrl, called from btnSave_Click, dates a suggested
+                // URL in the user's time on postbacks too.
                 LoadSettings();
                 PopulateLabels();
                 // Bound on the first request only: a postback keeps the grid's rows from view
@@ -87,8 +87,7 @@ namespace garmeLia
             if (item == null)
             {
                 // The item in the query string was not found, so the form stays empty apart from a
-                // default date of now. A later save still takes the Update path, because itemGuid
-                // is not empty.
+                // default date of now. A later save creates the item, as no stored item is found.
                 dpBeginDate.Text = DateTime.Now.ToString();
                 return;
             }
@@ -208,7 +207,8 @@ namespace garmeLia
             string itemPreviousUrl = string.Empty;
             Guid itemFriendPageGuid = Guid.Empty;
             // Loads the stored item, if any, so its current URL and Guid can be compared with the
-            // new URL. For a new item both stay empty.
+            // new URL. For a new item, or one that is not stored, both stay empty and the save
+            // creates it.
             item = repository.GetOne(itemGuid);
             if (item != null)
             {
@@ -259,7 +259,7 @@ namespace garmeLia
             // effect.
             publishDate = DateTime.Parse(dpBeginDate.Text);
             if (dpBeginDate.Text == string.Empty) { publishDate = DateTime.Now; }
-            if (itemGuid.Equals(Guid.Empty))
+            if (item == null)
             {
                 repository.Create(
                         moduleId, 

@@ -63,8 +63,8 @@ namespace garmeLia
             Title1.ShowEditLinkOverride = false;
             if (this.IsEditable)
             {
-                // The editor link points at the loaded module and page, while the post-question
-                // link below uses this control's own PageId and ModuleId.
+                // The editor link points at the loaded module and page, as does the post-question
+                // link below, so that a question goes to the module whose list is shown.
                 this.Title1.LiteralExtraMarkup =
                     this.Title1.LiteralExtraMarkup +
                  "&nbsp;<a href='" + SiteRoot + "/SwirlingQuestion/Admin/SwirlingQuestionEdit.aspx?pageid=" + loadedPageId.ToInvariantString() + "&amp;mid=" + loadedModuleId.ToInvariantString() +
@@ -76,7 +76,7 @@ namespace garmeLia
             {
                 this.Title1.LiteralExtraMarkup =
                     this.Title1.LiteralExtraMarkup +
-              "&nbsp;<a href='" + SiteRoot + "/SwirlingQuestion/PostQuestion.aspx?pageid=" + this.PageId.ToInvariantString() + "&amp;mid=" + this.ModuleId.ToInvariantString() +
+              "&nbsp;<a href='" + SiteRoot + "/SwirlingQuestion/PostQuestion.aspx?pageid=" + loadedPageId.ToInvariantString() + "&amp;mid=" + loadedModuleId.ToInvariantString() +
               "' class='PostQuestionLink' title='" + Resources.SwirlingQuestionResource.AddQuestionLabel +
               "'><img src='/Data/Icon16x16/Modify.png' alt='" + Resources.SwirlingQuestionResource.AddQuestionLabel +
               " |'</img></a>";
@@ -100,11 +100,10 @@ namespace garmeLia
             if (!moduleLoader.Equals(string.Empty))
             {
                 moduleLoader = this.config.ModuleLoader;
-                if (!moduleLoader.Equals(string.Empty))
+                if (moduleLoader.Contains("-"))
                 {
                     // ModuleLoader is read as "moduleId-pageId", for example "12-34" gives module
-                    // 12 and page 34. With no "-" IndexOf returns -1 and Remove throws, so the
-                    // value must contain the dash.
+                    // 12 and page 34. A value with no "-" names no module, and both ids stay -1.
                     Int32.TryParse(moduleLoader.Remove(moduleLoader.IndexOf("-")), out this.loadedModuleId);
                     // A failed TryParse writes 0 to the field, so a malformed part ends up as 0
                     // rather than keeping the initial -1.

@@ -62,8 +62,9 @@ namespace garmeLia
             BindEdit();
         }
 
-        protected double timeOffset;
-        TimeZoneInfo timeZone;
+        // Read with the page, so that a save, which is a postback, converts the date too.
+        protected double timeOffset = SiteUtils.GetUserTimeOffset();
+        TimeZoneInfo timeZone = SiteUtils.GetUserTimeZone();
         private void BindEdit()
         {
             // Fields are filled only on the first request. On a postback they must keep what the
@@ -248,9 +249,9 @@ namespace garmeLia
                 ? beginDateUtc.ToUtc(timeZone)
                 : beginDateUtc.AddHours(-timeOffset);
 
-            // An empty item key means the page was opened without an "item" query value, so the
-            // save creates a new record.
-            if (itemGuid.Equals(System.Guid.Empty))
+            // No stored item means the page was opened without an "item" query value, or with one
+            // that names no item, so the save creates a new record.
+            if (item == null)
             {
                 repository.Create(
                     moduleId,

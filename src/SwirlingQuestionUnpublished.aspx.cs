@@ -29,8 +29,8 @@ namespace garmeLia
         private readonly DBSwirlingQuestion repository = new DBSwirlingQuestion();
         private ud_QA item = new ud_QA();
 
-        protected double timeOffset;
-        private TimeZoneInfo timeZone;
+        protected double timeOffset = SiteUtils.GetUserTimeOffset();
+        private TimeZoneInfo timeZone = SiteUtils.GetUserTimeZone();
 
         protected string EditContentImage = WebConfigSettings.EditContentImage;
         protected string DeleteLinkImage = WebConfigSettings.DeleteLinkImage;
@@ -60,9 +60,9 @@ namespace garmeLia
                 return;
             }
 
-            // Settings and labels are loaded only on the first request. On postback timeZone and
-            // timeOffset keep their defaults, and the date handling in btnSave_Click depends on
-            // them.
+            // Settings and labels are loaded only on the first request. timeZone and timeOffset
+            // are read with the page, so the date handling in btnSave_Click has them on postback
+            // too.
             if (!this.Page.IsPostBack)
             {
                 LoadSettings();
@@ -384,9 +384,9 @@ namespace garmeLia
             // or by subtracting the offset. For example, 10:00 at offset +2 becomes 08:00.
             startDate = (timeZone != null) ? startDate.ToUtc(timeZone) : startDate.AddHours(-timeOffset);
            
-            // For a new item, Create returns the new guid through itemGuid, and that guid is then
-            // used to reload the item.
-            if (itemGuid.Equals(Guid.Empty))
+            // For a new item, or one that is not stored, Create returns the new guid through
+            // itemGuid, and that guid is then used to reload the item.
+            if (this.item == null)
             {
                 repository.Create(this.moduleId, this.txtTitle.Text, this.txtQuestion.Text, this.ecAnswer.Text, this.chkIsPublished.Checked,
                     this.txtCreatedName.Text, this.txtCreatedEmail.Text, this.txtCreatedPhone.Text, SiteUtils.GetCurrentSiteUser().UserId, txtItemUrl.Text, chkIsHot.Checked,

@@ -31,6 +31,9 @@ public sealed class Site : IDisposable
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, relative)));
             File.Copy(file, Path.Combine(folder, relative));
         }
+        // Times are shown two hours past UTC here, so that a date saved without conversion shows.
+        string config = Path.Combine(folder, "web.config");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("<appSettings>", "<appSettings><add key=\"DefaultTimeOffsetHours\" value=\"2\" />"));
         int port = FreePort();
         Root = "http://127.0.0.1:" + port;
         var start = new ProcessStartInfo("bash", Path.Combine(repository, "start.sh"))

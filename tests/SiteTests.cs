@@ -88,14 +88,17 @@ public class SiteTests
         Assert.DoesNotContain("SwirlingQuestionEdit.aspx", html);
 
         client.SignIn();
-        Assert.Contains("/SwirlingQuestion/Admin/SwirlingQuestionEdit.aspx?pageid=1&amp;mid=1' class='ModuleEditLink'",
-            client.Get("/Default.aspx?pageid=2").Html);
+        html = client.Get("/Default.aspx?pageid=2").Html;
+        Assert.Contains("/SwirlingQuestion/Admin/SwirlingQuestionEdit.aspx?pageid=1&amp;mid=1' class='ModuleEditLink'", html);
+        Assert.Contains("/SwirlingQuestion/PostQuestion.aspx?pageid=1&amp;mid=1' class='PostQuestionLink'", html);
 
         site.Scalar("INSERT OR IGNORE INTO mp_Modules VALUES (3, 'a1b2c3d4-0000-4000-8000-000000000003', 3, 'Nothing loaded', "
             + "'SwirlingQuestion/SwirlingQuestionLoaderModule.ascx', 0)");
         Page unset = client.Get("/Default.aspx?pageid=3");
         Assert.Equal(HttpStatusCode.OK, unset.Status);
         Assert.Contains("Nothing loaded", unset.Html);
+        site.Scalar("INSERT OR REPLACE INTO mp_ModuleSettings VALUES (3, 'ModuleLoaderSetting', '1')");
+        Assert.Equal(HttpStatusCode.OK, client.Get("/Default.aspx?pageid=3").Status);
     }
 
     [Fact]
@@ -114,6 +117,7 @@ public class SiteTests
         html = client.Get("/SwirlingQuestion/SearchResult.aspx?pageid=1&mid=1&pagenumber=2").Html;
         Assert.Contains("Can I change my question?", html);
         Assert.DoesNotContain("How long does an answer take?", html);
+        Assert.Equal(HttpStatusCode.OK, client.Get("/SwirlingQuestion/SearchResult.aspx?pageid=1&mid=1&pagenumber=9").Status);
     }
 
     [Fact]
@@ -231,6 +235,11 @@ public class SiteTests
         Page foreign = client.Get(Admin + "SwirlingQuestionEdit.aspx?pageid=2&mid=2&item=" + GuidOf("Who answers the questions?"));
         client.Post(foreign, "ctl00$mainContent$btnDelete", "Delete");
         Assert.Equal(1, Count("Who answers the questions?"));
+
+        Page unknown = client.Get(Admin + "SwirlingQuestionEdit" + Query + "&item=0e9c1f7a-1111-4c1e-9a11-0000000000ff");
+        client.Post(unknown, "txtTitle", "Admin lost", "txtQuestion", "Kept?", "txtItemUrl", "admin-lost",
+            "ecAnswer$text", "", "dpBeginDate", "1/2/2020 10:00 AM", "btnSave", "Save");
+        Assert.Equal(1, Count("Admin lost"));
     }
 
     [Fact]
@@ -246,6 +255,7 @@ public class SiteTests
             "chkIsPublished", "on", "dpBeginDate", "1/3/2020 10:00 AM", "btnSave", "Save");
         Assert.Equal(HttpStatusCode.Found, saved.Status);
         Assert.Contains("Made as published", client.Get(path).Html);
+        Assert.Equal("2020-01-03 08:00:00.000", site.Scalar("SELECT LastModified FROM ud_QA WHERE Title = 'Made as published'"));
     }
 
     [Fact]
@@ -266,6 +276,7 @@ public class SiteTests
         client.Post(form, "txtTitle", "Posted earlier", "txtQuestion", "Answer me?", "txtItemUrl", "posted-earlier",
             "ecAnswer$text", "<p>Answered.</p>", "chkIsPublished", "on", "dpBeginDate", "1/1/2020 10:00 AM", "btnSave", "Save");
         Assert.Equal(1L, site.Scalar("SELECT IsPublished FROM ud_QA WHERE Title = 'Posted earlier'"));
+        Assert.Equal("2020-01-01 08:00:00.000", site.Scalar("SELECT LastModified FROM ud_QA WHERE Title = 'Posted earlier'"));
         Assert.DoesNotContain("Posted earlier", client.Get(path).Html);
         Assert.Contains("<p>Answered.</p>", client.Get("/posted-earlier").Html);
     }
