@@ -80,8 +80,9 @@ namespace garmeLia
         private void BindEdit()
         {
             if (Page.IsPostBack) return;
-            // With no item in the query string the form stays blank for a new entry.
-            if (itemGuid.Equals(Guid.Empty)) return;
+            // With no item in the query string the form stays blank for a new entry, apart from a
+            // default date of now.
+            if (itemGuid.Equals(Guid.Empty)) { dpBeginDate.Text = DateTime.Now.ToString(); return; }
             
             item = repository.GetOne(itemGuid);
             if (item == null)
@@ -118,10 +119,10 @@ namespace garmeLia
             gvItems.Columns[1].HeaderText = SwirlingQuestionResource.SwirlingQuestionQuestion;
             List<ud_QA> items = repository.GetAll(moduleId);
             gvItems.DataSource = items;
-            gvItems.DataBind();
-            // Paging is set only after DataBind, so with more than 10 items it takes effect on the
-            // next bind. With 10 or fewer items the grid shows every item with no pager.
+            // Paging is set before DataBind, so with more than 10 items the first page has its
+            // pager. With 10 or fewer items the grid shows every item with no pager.
             gvItems.AllowPaging = items.Count > 10;
+            gvItems.DataBind();
         }
 
         private void LoadSettings()

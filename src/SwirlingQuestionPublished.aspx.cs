@@ -70,7 +70,8 @@ namespace garmeLia
             // Fields are filled only on the first request. On a postback they must keep what the
             // editor typed.
             if (Page.IsPostBack) { return; }
-            if (itemGuid.Equals(Guid.Empty)) { return; }
+            // A new item's date picker starts at the current time as well, as below.
+            if (itemGuid.Equals(Guid.Empty)) { dpBeginDate.Text = DateTimeHelper.LocalizeToCalendar(DateTime.UtcNow.AddHours(timeOffset).ToString("g")); return; }
             item = repository.GetOne(itemGuid);
             // No item for this key: the date picker starts at the current time in the user's
             // offset so that a save has a date to parse.
@@ -107,10 +108,10 @@ namespace garmeLia
         {
             List<ud_QA> itemList = repository.GetAllPublished(moduleId);
             gvItems.DataSource = itemList;
-            gvItems.DataBind();
-            // Paging is turned on only for more than ten rows. This is set after DataBind, so it
-            // takes effect on the next bind.
+            // Paging is turned on only for more than ten rows. This is set before DataBind, so the
+            // first page already has its pager.
             gvItems.AllowPaging = (itemList.Count > 10);
+            gvItems.DataBind();
         }
 
 
@@ -535,8 +536,9 @@ namespace garmeLia
     }
 
     /// <summary>
-    /// Called when the module is removed. It deletes the module's items, their comments, the
-    /// content metadata, and friendly URLs whose page key equals the module key.
+    /// Called when the module is removed. It deletes the module's items with their friendly URLs,
+    /// which are keyed by the item, their comments, the content metadata, and friendly URLs whose
+    /// page key equals the module key.
     /// </summary>
     public class SwirlingQuestionContentDeleteHandler : ContentDeleteHandlerProvider
     {
@@ -548,6 +550,7 @@ namespace garmeLia
             DBSwirlingQuestionComment commentRepository
               = new DBSwirlingQuestionComment();
 
+            foreach (ud_QA item in blog.GetAll(moduleId)) { FriendlyUrl.DeleteByPageGuid(item.Guid); }
             blog.DeleteByModule(moduleId);
             
             // delete associated comments

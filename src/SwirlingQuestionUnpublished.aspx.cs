@@ -86,7 +86,8 @@ namespace garmeLia
             // Fields are filled only on the first GET. Filling them on postback would overwrite
             // what the editor typed before Save runs.
             if (this.Page.IsPostBack != false) return;
-            if (!(this.itemGuid != Guid.Empty)) return;
+            // A new item's date is set to the current time as well, as below.
+            if (!(this.itemGuid != Guid.Empty)) { dpBeginDate.Text = DateTimeHelper.LocalizeToCalendar((DateTime.UtcNow.AddHours(timeOffset)).ToString("g")); return; }
             this.item = this.repository.GetOne(this.itemGuid);
             // An unknown guid leaves the form empty, with the date set to the current time in the
             // user's offset.
@@ -119,9 +120,10 @@ namespace garmeLia
         {
             List<ud_QA> items = repository.GetAllUnpublised(this.moduleId);
             gvItems.DataSource = items;
-            gvItems.DataBind();
-            // Paging is turned on only when there are more than 10 unpublished items.
+            // Paging is turned on only when there are more than 10 unpublished items, before
+            // DataBind so that the first page has its pager.
             this.gvItems.AllowPaging = (items.Count > 10);
+            gvItems.DataBind();
           }
 
         #endregion
