@@ -118,7 +118,7 @@ namespace garmeLia
 
         private void BindData()
         {
-            List<ud_QA> items = repository.GetAllUnpublised(this.moduleId);
+            List<ud_QA> items = repository.GetAllUnpublished(this.moduleId);
             gvItems.DataSource = items;
             // Paging is turned on only when there are more than 10 unpublished items, before
             // DataBind so that the first page has its pager.

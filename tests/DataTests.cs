@@ -88,7 +88,7 @@ public class DataTests : IDisposable
         Add(2, "elsewhere", false, 3);
         Assert.Equal(new[] { "waiting", "shown" }, repository.GetAll(1).Select(q => q.Title));
         Assert.Equal(new[] { "shown" }, repository.GetAllPublished(1).Select(q => q.Title));
-        Assert.Equal(new[] { "waiting" }, repository.GetAllUnpublised(1).Select(q => q.Title));
+        Assert.Equal(new[] { "waiting" }, repository.GetAllUnpublished(1).Select(q => q.Title));
     }
 
     [Fact]

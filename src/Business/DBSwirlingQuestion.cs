@@ -93,7 +93,7 @@ namespace garmeLia.Business
             return Read(SelectColumns + "WHERE ModuleID = @ModuleID AND IsPublished = 1" + NewestFirst, "@ModuleID", moduleId);
         }
 
-        public List<ud_QA> GetAllUnpublised(int moduleId)
+        public List<ud_QA> GetAllUnpublished(int moduleId)
         {
             return Read(SelectColumns + "WHERE ModuleID = @ModuleID AND IsPublished = 0" + NewestFirst, "@ModuleID", moduleId);
         }
