@@ -19,7 +19,7 @@ namespace garmeLia
 {
     public partial class SwirlingQuestionUnpublished : mojoBasePage
     {
-        #region Constants
+        #region Fields
 
         private int pageId = -1;
         private int moduleId = -1;
@@ -85,9 +85,9 @@ namespace garmeLia
         {
             // Fields are filled only on the first GET. Filling them on postback would overwrite
             // what the editor typed before Save runs.
-            if (this.Page.IsPostBack != false) return;
+            if (this.Page.IsPostBack) return;
             // A new item's date is set to the current time as well, as below.
-            if (!(this.itemGuid != Guid.Empty)) { dpBeginDate.Text = DateTimeHelper.LocalizeToCalendar((DateTime.UtcNow.AddHours(timeOffset)).ToString("g")); return; }
+            if (this.itemGuid == Guid.Empty) { dpBeginDate.Text = DateTimeHelper.LocalizeToCalendar((DateTime.UtcNow.AddHours(timeOffset)).ToString("g")); return; }
             this.item = this.repository.GetOne(this.itemGuid);
             // An unknown guid leaves the form empty, with the date set to the current time in the
             // user's offset.
@@ -108,7 +108,7 @@ namespace garmeLia
             this.dpBeginDate.Text = (timeZone == null) ? DateTimeHelper.LocalizeToCalendar(item.LastModified.AddHours(timeOffset).ToString("g")) : item.LastModified.ToLocalTime(timeZone).ToString("g");
             // IsHot may be null, so the checkbox stays unchecked unless a value is stored.
             if(item.IsHot != null) 
-                this.chkIsHot.Checked = (bool)this.item.IsHot;
+                this.chkIsHot.Checked = this.item.IsHot.Value;
             this.txtTitle.Text = this.item.Title;
             this.chkIsPublished.Checked = this.item.IsPublished;
             // The hidden field holds the starting title, so the URL helper script can tell whether
@@ -182,7 +182,7 @@ namespace garmeLia
 
         #endregion
 
-        #region JQuery Query
+        #region Scripts
 
         private void SetupScripts()
         {
@@ -210,19 +210,19 @@ namespace garmeLia
                     "<script src=\"" + this.ResolveUrl("~/ClientScript/friendlyurlsuggest_v2.js") + "\" type=\"text/javascript\"></script>");
             }
 
-            string urlScript = string.Empty;
+            string focusScript = string.Empty;
 
             // Focus moves to the title only for a new item, where no guid is given.
             if (itemGuid == Guid.Empty)
             {
-                urlScript = "document.getElementById('" + txtTitle.ClientID + "').focus();";
+                focusScript = "document.getElementById('" + txtTitle.ClientID + "').focus();";
             }
 
             // UrlHelper ties the title, URL box, hidden original title and warning span to the URL
             // suggestion service, so the client IDs must match those controls.
             string startupScript = @"<script type=""text/javascript"">new UrlHelper( document.getElementById('" + txtTitle.ClientID + "'),  document.getElementById('" + txtItemUrl.ClientID
                 + "'), document.getElementById('" + hdnQuestion.ClientID + "'), document.getElementById('" + spnUrlWarning.ClientID + "'), \""
-                + SiteRoot + "/Article/BlogUrlSuggestService.ashx\"); " + urlScript + "</script>";
+                + SiteRoot + "/Article/BlogUrlSuggestService.ashx\"); " + focusScript + "</script>";
 
             // The key includes UniqueID, so each instance of this page registers its script only
             // once.
@@ -280,12 +280,12 @@ namespace garmeLia
             Hashtable settings = ModuleSettings.GetModuleSettings(moduleId);
             this.config = new SwirlingQuestionConfiguration(settings);
 
-            bool showLeftMenu = ConfigHelper.GetBoolProperty("ShowLeftColumnAdmin", false);
-            bool showRightMenu = ConfigHelper.GetBoolProperty("ShowRightColumnAdmin", false);
-            bool showTopMenu = ConfigHelper.GetBoolProperty("ShowTopColumnAdmin", false);
-            bool showBottomMenu = ConfigHelper.GetBoolProperty("ShowBottomColumnAdmin", false);
-            int centerWidth = ConfigHelper.GetIntProperty("ShowCenterColumnAdmin", 0);
-            LoadSideContent(showLeftMenu, showRightMenu, showTopMenu, showBottomMenu, centerWidth);
+            bool showLeftColumn = ConfigHelper.GetBoolProperty("ShowLeftColumnAdmin", false);
+            bool showRightColumn = ConfigHelper.GetBoolProperty("ShowRightColumnAdmin", false);
+            bool showTopColumn = ConfigHelper.GetBoolProperty("ShowTopColumnAdmin", false);
+            bool showBottomColumn = ConfigHelper.GetBoolProperty("ShowBottomColumnAdmin", false);
+            int showCenterColumn = ConfigHelper.GetIntProperty("ShowCenterColumnAdmin", 0);
+            LoadSideContent(showLeftColumn, showRightColumn, showTopColumn, showBottomColumn, showCenterColumn);
         }
         #endregion
 
@@ -311,7 +311,7 @@ namespace garmeLia
         {
             try
             {
-                DateTime temp = DateTime.Parse(dpBeginDate.Text);
+                DateTime.Parse(dpBeginDate.Text);
             }
             catch (System.FormatException)
             {
@@ -349,12 +349,12 @@ namespace garmeLia
                 txtItemUrl.Text = SuggestUrl();
             }
 
-            string newUrl = SiteUtils.RemoveInvalidUrlChars(txtItemUrl.Text.Replace("~/", string.Empty));
-            FriendlyUrl url = new FriendlyUrl(siteSettings.SiteId, newUrl);
+            string cleanUrl = SiteUtils.RemoveInvalidUrlChars(txtItemUrl.Text.Replace("~/", string.Empty));
+            FriendlyUrl friendlyUrl = new FriendlyUrl(siteSettings.SiteId, cleanUrl);
 
             // A URL already mapped to a different guid is rejected unless it matches the item's
             // existing URL.
-            if ((url.FoundFriendlyUrl) && (url.PageGuid != existingGuid) && (oldUrl != txtItemUrl.Text))
+            if ((friendlyUrl.FoundFriendlyUrl) && (friendlyUrl.PageGuid != existingGuid) && (oldUrl != txtItemUrl.Text))
             {
                 lblError.Text = Resources.SwirlingQuestionResource.PageUrlInUseBlogErrorMessage;
                 return;
@@ -362,22 +362,22 @@ namespace garmeLia
 
 
 
-            if (!url.FoundFriendlyUrl)
+            if (!friendlyUrl.FoundFriendlyUrl)
             {
                 // A URL that no friendly-URL entry knows about is still rejected when a real file
                 // exists at that path.
-                if (WebPageInfo.IsPhysicalWebPage("~/" + newUrl))
+                if (WebPageInfo.IsPhysicalWebPage("~/" + cleanUrl))
                 {
                     lblError.Text = Resources.SwirlingQuestionResource.PageUrlInUseBlogErrorMessage;
                     return;
                 }
             }
 
-            string oldUrl2 = oldUrl.Replace("~/", string.Empty);
-            string newUrl2 = SiteUtils.RemoveInvalidUrlChars(txtItemUrl.Text.Replace("~/", string.Empty));
+            string oldCleanUrl = oldUrl.Replace("~/", string.Empty);
+            string newCleanUrl = SiteUtils.RemoveInvalidUrlChars(txtItemUrl.Text.Replace("~/", string.Empty));
             // The stored URL always carries the "~/" prefix, while the mapping and redirect tables
             // use the stripped form.
-            txtItemUrl.Text = "~/" + newUrl2;
+            txtItemUrl.Text = "~/" + newCleanUrl;
 
             
 
@@ -404,46 +404,46 @@ namespace garmeLia
 
             // A new mapping is added only when no entry for this URL exists yet. When the URL
             // already belongs to this item, nothing is added.
-            if (!url.FoundFriendlyUrl)
+            if (!friendlyUrl.FoundFriendlyUrl)
             {
-                if ((newUrl.Length > 0) && (!WebPageInfo.IsPhysicalWebPage("~/" + newUrl)))
+                if ((cleanUrl.Length > 0) && (!WebPageInfo.IsPhysicalWebPage("~/" + cleanUrl)))
                 {
 
-                    url = new FriendlyUrl();
-                    url.SiteId = this.siteSettings.SiteId;
-                    url.SiteGuid = siteSettings.SiteGuid;
+                    friendlyUrl = new FriendlyUrl();
+                    friendlyUrl.SiteId = this.siteSettings.SiteId;
+                    friendlyUrl.SiteGuid = siteSettings.SiteGuid;
                     // The mapping's PageGuid is the item's guid. That is how the conflict check
                     // above recognises the item's own URL.
-                    url.PageGuid = item.Guid;
-                    url.Url = newUrl;
-                    url.RealUrl = "~/SwirlingQuestion/ViewAnswer.aspx?pageid="
+                    friendlyUrl.PageGuid = item.Guid;
+                    friendlyUrl.Url = cleanUrl;
+                    friendlyUrl.RealUrl = "~/SwirlingQuestion/ViewAnswer.aspx?pageid="
                         + pageId.ToInvariantString() + "&mid=" + moduleId.ToInvariantString()
                         + "&item=" + item.Guid;
-                    url.Save();
+                    friendlyUrl.Save();
                 }
 
                 // When the URL has changed, a redirect from the old address is added, unless
                 // either address already has a redirect.
-                if ((oldUrl2.Length > 0) && (newUrl2.Length > 0) && (!SiteUtils.UrlsMatch(oldUrl2, newUrl2)))
+                if ((oldCleanUrl.Length > 0) && (newCleanUrl.Length > 0) && (!SiteUtils.UrlsMatch(oldCleanUrl, newCleanUrl)))
                 {
-                    if (!RedirectInfo.Exists(siteSettings.SiteId, oldUrl2)
-                        && !RedirectInfo.Exists(siteSettings.SiteId, newUrl2))
+                    if (!RedirectInfo.Exists(siteSettings.SiteId, oldCleanUrl)
+                        && !RedirectInfo.Exists(siteSettings.SiteId, newCleanUrl))
                     {
                         RedirectInfo redirect = new RedirectInfo();
                         redirect.SiteGuid = siteSettings.SiteGuid;
                         redirect.SiteId = siteSettings.SiteId;
-                        redirect.OldUrl = oldUrl2;
-                        redirect.NewUrl = newUrl2;
+                        redirect.OldUrl = oldCleanUrl;
+                        redirect.NewUrl = newCleanUrl;
                         redirect.Save();
                     }
 
                     // check for existing FriendlyURL entry for the old url and delete it
-                    FriendlyUrl test = new FriendlyUrl(siteSettings.SiteId, oldUrl2);
+                    FriendlyUrl oldFriendlyUrl = new FriendlyUrl(siteSettings.SiteId, oldCleanUrl);
                     // The old mapping is removed only when it belongs to this item, so another
                     // entry's URL is never deleted.
-                    if ((test.FoundFriendlyUrl) && (test.PageGuid == item.Guid))
+                    if ((oldFriendlyUrl.FoundFriendlyUrl) && (oldFriendlyUrl.PageGuid == item.Guid))
                     {
-                        FriendlyUrl.DeleteUrl(test.UrlId);
+                        FriendlyUrl.DeleteUrl(oldFriendlyUrl.UrlId);
 
                     }
                 }
