@@ -206,7 +206,7 @@ namespace garmeLia
             if (!ParamsAreValid()) return;
 
             string itemPreviousUrl = string.Empty;
-            Guid itemFriendPageGuid = Guid.Empty;
+            Guid existingGuid = Guid.Empty;
             // Loads the stored item, if any, so its current URL and Guid can be compared with the
             // new URL. For a new item, or one that is not stored, both stay empty and the save
             // creates it.
@@ -214,7 +214,7 @@ namespace garmeLia
             if (item != null)
             {
                 itemPreviousUrl = item.ItemUrl;
-                itemFriendPageGuid = item.Guid;
+                existingGuid = item.Guid;
             }
 
             if (txtItemUrl.Text.Length == 0)
@@ -227,7 +227,7 @@ namespace garmeLia
             FriendlyUrl f = new FriendlyUrl(siteSettings.SiteId, fixedUrl);
             // A matching friendly URL is a conflict only if it belongs to another item and the URL
             // text has changed. Re-saving an item with its own URL must not be rejected.
-            if ((f.FoundFriendlyUrl) && (f.PageGuid != itemFriendPageGuid && itemPreviousUrl != txtItemUrl.Text))
+            if ((f.FoundFriendlyUrl) && (f.PageGuid != existingGuid && itemPreviousUrl != txtItemUrl.Text))
             {
                 // this check is needed because we already started to store the url after the title in the Item table
                 // so the friendly url may be in use, no need to run the check if the item already had the url since it will obviously be found
@@ -357,8 +357,8 @@ namespace garmeLia
                 else
                 {
                     url = url + "-" + (DateTime.UtcNow.AddHours(timeOffset)).ToString("yyyy-MM-dd");
-                };
-            };
+                }
+            }
 
             return SiteUtils.SuggestFriendlyUrl(url, siteSettings);
         }
@@ -404,10 +404,10 @@ namespace garmeLia
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                ImageButton imibDelete = e.Row.FindControl("ibtnDelete") as ImageButton;
+                ImageButton ibtnDelete = e.Row.FindControl("ibtnDelete") as ImageButton;
                 // Adds the same confirm prompt as the form's Delete button to each row's delete
                 // image button.
-                Utilities.AddConfirmButton(imibDelete, SwirlingQuestionResource.DeleteConfirmWarning);
+                Utilities.AddConfirmButton(ibtnDelete, SwirlingQuestionResource.DeleteConfirmWarning);
             }
         }
         private void SetupScripts()
