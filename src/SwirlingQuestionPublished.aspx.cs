@@ -199,13 +199,13 @@ namespace garmeLia
             if (!ParamsAreValid()) return;
 
             string oldUrl = string.Empty;
-            Guid articleGuid = Guid.Empty;
+            Guid existingGuid = Guid.Empty;
 
             item = repository.GetOne(itemGuid);
             if (item != null)
             {
                 oldUrl = item.ItemUrl;
-                articleGuid = item.Guid;
+                existingGuid = item.Guid;
             }
 
             // An empty address is filled from the title before it is checked, so a new item always
@@ -218,7 +218,7 @@ namespace garmeLia
             // The URL is taken only when another item owns it and this is not the item's own
             // stored address. The stored value carries the "~/" prefix, so an unchanged address
             // typed without it still counts as a change.
-            if ((friendlyUrl.FoundFriendlyUrl) && (friendlyUrl.PageGuid != articleGuid) && (oldUrl != txtItemUrl.Text))
+            if ((friendlyUrl.FoundFriendlyUrl) && (friendlyUrl.PageGuid != existingGuid) && (oldUrl != txtItemUrl.Text))
             {
                 lblError.Text = Resources.SwirlingQuestionResource.PageUrlInUseBlogErrorMessage;
                 return;
@@ -522,14 +522,14 @@ namespace garmeLia
             bool showRightColumn = ConfigHelper.GetBoolProperty("ShowRightColumnAdmin", false);
             bool showTopColumn = ConfigHelper.GetBoolProperty("ShowTopColumnAdmin", false);
             bool showBottomColumn = ConfigHelper.GetBoolProperty("ShowBottomColumnAdmin", false);
-            int maxCol = ConfigHelper.GetIntProperty("ShowCenterColumnAdmin", 0);
+            int showCenterColumn = ConfigHelper.GetIntProperty("ShowCenterColumnAdmin", 0);
 
             LoadSideContent(
                 showLeftColumn,
                 showRightColumn,
                 showTopColumn,
                 showBottomColumn,
-                maxCol);
+                showCenterColumn);
 
         }
         #endregion
@@ -545,13 +545,13 @@ namespace garmeLia
 
         public override void DeleteContent(int moduleId, Guid moduleGuid)
         {
-            DBSwirlingQuestion blog = new DBSwirlingQuestion();
+            DBSwirlingQuestion repository = new DBSwirlingQuestion();
 
             DBSwirlingQuestionComment commentRepository
               = new DBSwirlingQuestionComment();
 
-            foreach (ud_QA item in blog.GetAll(moduleId)) { FriendlyUrl.DeleteByPageGuid(item.Guid); }
-            blog.DeleteByModule(moduleId);
+            foreach (ud_QA item in repository.GetAll(moduleId)) { FriendlyUrl.DeleteByPageGuid(item.Guid); }
+            repository.DeleteByModule(moduleId);
             
             // delete associated comments
             commentRepository.DeleteByModule(moduleId);
