@@ -11,7 +11,7 @@ namespace garmeLia {
     using mojoPortal.Web.Framework;
     using garmeLia.Business;
     /// <summary>
-    /// Search resultss
+    /// Search results
     /// </summary>
     public partial class SearchResult : UserControl {
         /// <summary>
@@ -226,8 +226,7 @@ namespace garmeLia {
         }
 
         protected string FormatTooltip(string title, string content) {
-            string tooltip = string.Empty;
-            return tooltip;
+            return string.Empty;
         }
 
         private void SetJQueryScript() 

@@ -180,7 +180,7 @@ namespace garmeLia
         }
 
         /// <summary>
-        /// Change grid vieew paging
+        /// Change grid view paging
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -192,7 +192,7 @@ namespace garmeLia
         }
 
         /// <summary>
-        /// Popupate qa
+        /// Populate qa
         /// </summary>
         private void BindQuestion()
         {
@@ -300,9 +300,7 @@ namespace garmeLia
                 // Bodies at or below ExcerptLength are returned whole, with no more link.
                 if (blogHtml.Length > config.ExcerptLength) 
                 {
-                    string excerptMarkup = blogHtml = UIHelper.CreateExcerpt(blogHtml, config.ExcerptLength, config.ExcerptSuffix);
-
-                    blogHtml = excerptMarkup
+                    blogHtml = UIHelper.CreateExcerpt(blogHtml, config.ExcerptLength, config.ExcerptSuffix)
                         + " <div class='morelink-wrapper'><div class='l'></div><div class='m'><a href='"
                         + FormatQuestionUrl(url, guid) + "' class='morelink'>" + config.MoreLinkText
                         + "</a></div><div class='r'></div></div><div class='clear'></div>";
@@ -362,9 +360,7 @@ namespace garmeLia
         /// <returns></returns>
         protected string FormatTooltip(string title, string content)
         {
-            String toolTip = string.Empty;
-
-            return toolTip;
+            return string.Empty;
         }
 
         #endregion
