@@ -99,7 +99,6 @@ namespace garmeLia
             String moduleLoader = this.config.ModuleLoader;
             if (!moduleLoader.Equals(string.Empty))
             {
-                moduleLoader = this.config.ModuleLoader;
                 if (moduleLoader.Contains("-"))
                 {
                     // ModuleLoader is read as "moduleId-pageId", for example "12-34" gives module
