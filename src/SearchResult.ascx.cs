@@ -233,8 +233,6 @@ namespace garmeLia {
         { }
 
         protected virtual void LoadSettings() {
-            SiteSettings siteSettings = CacheHelper.GetCurrentSiteSettings();
-
             TimeOffset = SiteUtils.GetUserTimeOffset();
             timeZone = SiteUtils.GetUserTimeZone();
             GmapApiKey = SiteUtils.GetGmapApiKey();

@@ -379,8 +379,6 @@ namespace garmeLia
             gvOthersArticle.PageSize = config.OthersPageSize;
             gvOthersArticle.AllowPaging = config.OthersUsePaging;
 
-            SiteSettings siteSettings = CacheHelper.GetCurrentSiteSettings();
-
             TimeOffset = SiteUtils.GetUserTimeOffset();
             timeZone = SiteUtils.GetUserTimeZone();
             GmapApiKey = SiteUtils.GetGmapApiKey();
