@@ -3,7 +3,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Each job of the feature, through HTTP on the running site with the example data.</summary>
+/// <summary>Each use of the feature, through HTTP on the running site with the example data.</summary>
 [Collection("site")]
 public class SiteTests
 {
